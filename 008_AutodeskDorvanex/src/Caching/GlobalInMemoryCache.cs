@@ -1,0 +1,6 @@
+namespace Autodesk.Dorvanex.Caching
+{
+    public class GlobalInMemoryCache :  InMemoryCache, IGlobalObjectCache
+    {
+    }
+}

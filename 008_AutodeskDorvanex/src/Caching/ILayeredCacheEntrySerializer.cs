@@ -1,0 +1,8 @@
+namespace Autodesk.Dorvanex.Caching
+{
+    public interface ILayeredCacheEntrySerializer
+    {
+        LayeredCacheEntry Deserialize(byte[] bytes);
+        byte[] Serialize(LayeredCacheEntry entry);
+    }
+}
