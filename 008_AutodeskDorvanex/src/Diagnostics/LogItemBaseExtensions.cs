@@ -103,6 +103,7 @@ namespace Autodesk.Dorvanex.Diagnostics
         /// <param name="overwrite">if set to <c>true</c> [overwrite].</param>
         public static void SetApiScope(this LogItem item, ApiScope value, bool overwrite = true)
         {
+            item.SetProperty(BaseFacet.ApiScope, value.ToString().ToLowerInvariant(), overwrite);
         }
 
         /// <summary>
@@ -255,6 +256,7 @@ namespace Autodesk.Dorvanex.Diagnostics
         /// <param name="overwrite">True to overwrite, otherwise false.</param>
         public static void SetStatus(this LogItem item, string value, bool overwrite = true)
         {
+            item.SetProperty(BaseFacet.Status, value, overwrite);
         }
 
         /// <summary>
@@ -265,6 +267,7 @@ namespace Autodesk.Dorvanex.Diagnostics
         /// <param name="overwrite">Whether or not to overwrite an existing value.</param>
         public static void SetVersion(this LogItem item, Version value, bool overwrite = true)
         {
+            item.SetProperty(BaseFacet.Version, value?.ToString(), overwrite);
         }
 
         /// <summary>

@@ -1,0 +1,8 @@
+namespace Autodesk.Dorvanex.Diagnostics
+{
+    public enum ApiLevel
+    {
+        Internal,
+        Public
+    }
+}

@@ -1,0 +1,8 @@
+namespace Autodesk.Dorvanex.Diagnostics
+{
+    public enum ApiScope
+    {
+        External,
+        Internal
+    }
+}

@@ -1,0 +1,11 @@
+namespace Autodesk.Dorvanex.Diagnostics
+{
+    public enum LogLevel
+    {
+        Debug,
+        Info,
+        Warn,
+        Error,
+        Fatal
+    }
+}
