@@ -10,7 +10,7 @@ using System.Threading;
 
 namespace Autodesk.Dorvanex.Caching
 {
-    public class GlobalTempFolderCache : IGlobalObjectCache
+    public class GlobalTempFolderCache : IGlobalObjectCache, IDeepObjectCache
     {
         private readonly DirectoryInfo _directory;
         private readonly HashAlgorithm _hasher;

@@ -45,9 +45,10 @@ namespace Autodesk.Dorvanex.Caching
 
         /// <summary>
         /// IsCompressed recognizes only data whose leading bytes equal this table exactly; any
-        /// other prefix is treated as uncompressed.
+        /// other prefix is treated as uncompressed. The table stops before the extra-flags and OS
+        /// bytes, which differ between gzip implementations.
         /// </summary>
-        static byte[] GZipHeaderBytes = new[] { (byte)0x1F, (byte)0x8B, (byte)0x08, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x04 };
+        static byte[] GZipHeaderBytes = new[] { (byte)0x1F, (byte)0x8B, (byte)0x08, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x00 };
 
         bool IsCompressed(byte[] bytes)
         {
