@@ -86,6 +86,86 @@ namespace Autodesk.C4R.PAC
             ThreadContext.Properties.Remove(name);
         }
 
+        #region Debug
+        public void Debug(object message) { PacLog(_innerLog.Debug, message); }
+
+        public void Debug(object message, Exception exception) { PacLog(_innerLog.Debug, message, exception); }
+
+        public void DebugFormat(IFormatProvider provider, string format, params object[] args) { PacLog(_innerLog.DebugFormat, provider, format, args); }
+
+        public void DebugFormat(string format, object arg0) { PacLog(_innerLog.DebugFormat, format, arg0); }
+
+        public void DebugFormat(string format, object arg0, object arg1) { PacLog(_innerLog.DebugFormat, format, arg0, arg1); }
+
+        public void DebugFormat(string format, object arg0, object arg1, object arg2) { PacLog(_innerLog.DebugFormat, format, arg0, arg1, arg2); }
+
+        public void DebugFormat(string format, params object[] args) { PacLogFormat(_innerLog.DebugFormat, format, args); }
+        #endregion Debug
+
+        #region Info
+        public void Info(object message) { PacLog(_innerLog.Info, message); }
+
+        public void Info(object message, Exception exception) { PacLog(_innerLog.Info, message, exception); }
+
+        public void InfoFormat(IFormatProvider provider, string format, params object[] args) { PacLog(_innerLog.InfoFormat, provider, format, args); }
+
+        public void InfoFormat(string format, object arg0) { PacLog(_innerLog.InfoFormat, format, arg0); }
+
+        public void InfoFormat(string format, object arg0, object arg1) { PacLog(_innerLog.InfoFormat, format, arg0, arg1); }
+
+        public void InfoFormat(string format, object arg0, object arg1, object arg2) { PacLog(_innerLog.InfoFormat, format, arg0, arg1, arg2); }
+
+        public void InfoFormat(string format, params object[] args) { PacLogFormat(_innerLog.InfoFormat, format, args); }
+        #endregion Info
+
+        #region Warn
+        public void Warn(object message) { PacLog(_innerLog.Warn, message); }
+
+        public void Warn(object message, Exception exception) { PacLog(_innerLog.Warn, message, exception); }
+
+        public void WarnFormat(IFormatProvider provider, string format, params object[] args) { PacLog(_innerLog.WarnFormat, provider, format, args); }
+
+        public void WarnFormat(string format, object arg0) { PacLog(_innerLog.WarnFormat, format, arg0); }
+
+        public void WarnFormat(string format, object arg0, object arg1) { PacLog(_innerLog.WarnFormat, format, arg0, arg1); }
+
+        public void WarnFormat(string format, object arg0, object arg1, object arg2) { PacLog(_innerLog.WarnFormat, format, arg0, arg1, arg2); }
+
+        public void WarnFormat(string format, params object[] args) { PacLogFormat(_innerLog.WarnFormat, format, args); }
+        #endregion Warn
+
+        #region Error
+        public void Error(object message) { PacLog(_innerLog.Error, message); }
+
+        public void Error(object message, Exception exception) { PacLog(_innerLog.Error, message, exception); }
+
+        public void ErrorFormat(IFormatProvider provider, string format, params object[] args) { PacLog(_innerLog.ErrorFormat, provider, format, args); }
+
+        public void ErrorFormat(string format, object arg0) { PacLog(_innerLog.ErrorFormat, format, arg0); }
+
+        public void ErrorFormat(string format, object arg0, object arg1) { PacLog(_innerLog.ErrorFormat, format, arg0, arg1); }
+
+        public void ErrorFormat(string format, object arg0, object arg1, object arg2) { PacLog(_innerLog.ErrorFormat, format, arg0, arg1, arg2); }
+
+        public void ErrorFormat(string format, params object[] args) { PacLogFormat(_innerLog.ErrorFormat, format, args); }
+        #endregion Error
+
+        #region Fatal
+        public void Fatal(object message) { PacLog(_innerLog.Fatal, message); }
+
+        public void Fatal(object message, Exception exception) { PacLog(_innerLog.Fatal, message, exception); }
+
+        public void FatalFormat(IFormatProvider provider, string format, params object[] args) { PacLog(_innerLog.FatalFormat, provider, format, args); }
+
+        public void FatalFormat(string format, object arg0) { PacLog(_innerLog.FatalFormat, format, arg0); }
+
+        public void FatalFormat(string format, object arg0, object arg1) { PacLog(_innerLog.FatalFormat, format, arg0, arg1); }
+
+        public void FatalFormat(string format, object arg0, object arg1, object arg2) { PacLog(_innerLog.FatalFormat, format, arg0, arg1, arg2); }
+
+        public void FatalFormat(string format, params object[] args) { PacLogFormat(_innerLog.FatalFormat, format, args); }
+        #endregion Fatal
+
         #region Private Method
         private void PacLog(Action<object> innerAction, object message, Exception ex)
         {
