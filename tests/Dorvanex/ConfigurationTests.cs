@@ -41,21 +41,7 @@ namespace Autodesk.Tests.Dorvanex
         [Fact]
         public void MissingSectionsGiveEmptySectionsAndUnityGivesNull()
         {
-            var setup = new AppDomainSetup
-            {
-                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
-                ConfigurationFile = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Empty.config"),
-            };
-            AppDomain domain = AppDomain.CreateDomain("empty-config", null, setup);
-            try
-            {
-                var probe = (SettingsProbe)domain.CreateInstanceAndUnwrap(typeof(SettingsProbe).Assembly.FullName, typeof(SettingsProbe).FullName);
-                Assert.Equal("0 0 0 0 0 True True", probe.Describe());
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            Assert.Equal("0 0 0 0 0 True True", IsolatedDomain.Run<SettingsProbe>());
         }
 
         [Fact]
@@ -74,7 +60,7 @@ namespace Autodesk.Tests.Dorvanex
             }
         }
 
-        public class SettingsProbe : MarshalByRefObject
+        public class SettingsProbe : MarshalByRefObject, IsolatedDomain.IProbe
         {
             public string Describe()
             {
