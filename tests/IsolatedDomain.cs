@@ -17,16 +17,11 @@ namespace Autodesk.Tests
                 ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
                 ConfigurationFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Empty.config"),
             };
+            // The domain is not unloaded: under Mono, unloading a domain that has started System.Web
+            // can crash the test host.
             AppDomain domain = AppDomain.CreateDomain("empty-config", null, setup);
-            try
-            {
-                var probe = (IProbe)domain.CreateInstanceAndUnwrap(typeof(TProbe).Assembly.FullName, typeof(TProbe).FullName);
-                return probe.Describe();
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            var probe = (IProbe)domain.CreateInstanceAndUnwrap(typeof(TProbe).Assembly.FullName, typeof(TProbe).FullName);
+            return probe.Describe();
         }
 
         public interface IProbe

@@ -6,6 +6,8 @@ using System.Net;
 using System.Net.Http;
 using System.Web;
 using Autodesk.Dorvanex.Logging;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.Tests.Logging
 {
@@ -80,42 +82,51 @@ namespace Autodesk.Tests.Logging
         [Fact]
         public void HttpExtensionsLogContextsAndMessagePairsAtInfo()
         {
-            Assert.Equal("GET|id=7|http://host/orders?id=7|404|Info|duration=42|Info", IsolatedDomain.Run<HttpContextProbe>());
+            JArray entries = JArray.Parse(IsolatedDomain.Run<HttpProbe>());
 
-            var request = new HttpRequestMessage(HttpMethod.Post, "http://host/orders?id=7") { Content = new StringContent("{}") };
-            request.Headers.Add("X-Trace", "t");
-            request.Properties["correlation_id"] = "c-9";
-            var response = new HttpResponseMessage(HttpStatusCode.Accepted) { RequestMessage = request, ReasonPhrase = "Queued" };
-            response.Headers.Add("X-Server", "s");
-            _log.Http(response, Guid.NewGuid());
-            _log.Http(new HttpResponseMessage(HttpStatusCode.OK));
+            Assert.Equal(new[] { "Info", "Info", "Info", "Info" }, entries.Select(e => (string)e["Item1"]));
+            JToken context = entries[0]["Item2"];
+            Assert.Equal("GET", (string)context["httpMethod"]);
+            Assert.Equal("7", (string)context["httpRequestQuery"]["id"]);
+            Assert.Equal("http://host/orders?id=7", (string)context["httpRequestUrl"]);
+            Assert.Equal(404, (int)context["httpStatusCode"]);
+            Assert.Equal(@"{""duration"":42}", entries[1]["Item2"].ToString(Formatting.None));
 
-            Assert.Equal(new[] { "Info", "Info" }, Levels);
-            var pair = (Dictionary<string, object>)_log.Entries[0].Item2;
-            Assert.Equal("POST", pair["httpMethod"]);
-            var requestHeaders = (Dictionary<string, object>)pair["httpRequestHeaders"];
-            Assert.Equal("t", requestHeaders["X-Trace"]);
-            Assert.Equal("text/plain; charset=utf-8", ((Dictionary<string, object>)requestHeaders["httpContentHeaders"])["Content-Type"]);
-            Assert.Equal(new Dictionary<string, object> { { "id", "7" } }, pair["httpRequestQuery"]);
-            Assert.Equal("c-9", pair["correlation_id"]);
-            Assert.Equal("s", ((Dictionary<string, object>)pair["httpResponseHeaders"])["X-Server"]);
-            Assert.Equal(HttpStatusCode.Accepted, pair["httpStatusCode"]);
-            Assert.Equal("Queued", pair["httpReasonPhrase"]);
-            Assert.Equal(42L, pair["duration"]);
-            Assert.Equal(new[] { "httpResponseHeaders", "httpStatusCode", "httpReasonPhrase" }, _log.Last.Keys);
+            JToken pair = entries[2]["Item2"];
+            Assert.Equal("POST", (string)pair["httpMethod"]);
+            Assert.Equal("t", (string)pair["httpRequestHeaders"]["X-Trace"]);
+            Assert.Equal("text/plain; charset=utf-8", (string)pair["httpRequestHeaders"]["httpContentHeaders"]["Content-Type"]);
+            Assert.Equal("7", (string)pair["httpRequestQuery"]["id"]);
+            Assert.Equal("http://host/orders?id=7", (string)pair["httpRequestUrl"]);
+            Assert.Equal("c-9", (string)pair["correlation_id"]);
+            Assert.Equal("s", (string)pair["httpResponseHeaders"]["X-Server"]);
+            Assert.Equal((int)HttpStatusCode.Accepted, (int)pair["httpStatusCode"]);
+            Assert.Equal("Queued", (string)pair["httpReasonPhrase"]);
+            Assert.Equal(42, (int)pair["duration"]);
+            Assert.Equal(new[] { "httpResponseHeaders", "httpStatusCode", "httpReasonPhrase" }, ((JObject)entries[3]["Item2"]).Properties().Select(p => p.Name));
         }
 
-        public class HttpContextProbe : MarshalByRefObject, IsolatedDomain.IProbe
+        /// <summary>
+        /// System.Web (HttpContext, HttpUtility) replaces Mono's configuration system, so the HTTP
+        /// extensions run in their own AppDomain and hand back their entries as JSON.
+        /// </summary>
+        public class HttpProbe : MarshalByRefObject, IsolatedDomain.IProbe
         {
             public string Describe()
             {
                 var log = new RecordingLogger("probe");
                 log.Http(new HttpContext(new HttpRequest("", "http://host/orders?id=7", "id=7"), new HttpResponse(new StringWriter()) { StatusCode = 404 }));
-                Dictionary<string, object> data = log.Last;
-                string query = string.Join(",", ((Dictionary<string, object>)data["httpRequestQuery"]).Select(p => p.Key + "=" + p.Value));
-                string first = string.Join("|", data["httpMethod"], query, data["httpRequestUrl"], data["httpStatusCode"], log.Entries[0].Item1);
                 log.Http((HttpContext)null, Guid.NewGuid());
-                return first + "|" + string.Join(",", log.Last.Select(p => p.Key + "=" + p.Value)) + "|" + log.Entries[1].Item1;
+
+                var request = new HttpRequestMessage(HttpMethod.Post, "http://host/orders?id=7") { Content = new StringContent("{}") };
+                request.Headers.Add("X-Trace", "t");
+                request.Properties["correlation_id"] = "c-9";
+                var response = new HttpResponseMessage(HttpStatusCode.Accepted) { RequestMessage = request, ReasonPhrase = "Queued" };
+                response.Headers.Add("X-Server", "s");
+                log.Http(response, Guid.NewGuid());
+                log.Http(new HttpResponseMessage(HttpStatusCode.OK));
+
+                return JsonConvert.SerializeObject(log.Entries);
             }
         }
     }
