@@ -13,6 +13,6 @@ namespace Autodesk.Social.Services.Files.ServiceContracts.Client.Internals {
             "tFault", Name="NotFoundFault")]
         [System.ServiceModel.FaultContractAttribute(typeof(FileNotYetAvailableFault), Action="http://autodesk.com/files/2009/01/IFileDownloadService/DownloadFileFileNotYetAvail" +
             "ableFaultFault", Name="FileNotYetAvailableFault")]
-        Autodesk.Social.Services.Files.ServiceContracts.FileDownloadMessageStream DownloadFile(FileDownloadMessage request);
+        FileDownloadMessageStream DownloadFile(FileDownloadMessage request);
     }
 }
