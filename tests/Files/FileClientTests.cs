@@ -114,6 +114,7 @@ namespace Autodesk.Tests.Files
 
             var empty = new ReadDataResponseMessage();
             Assert.Equal(string.Empty, empty.ModelDataResourceFileName);
+            Assert.Null(new ReadDataResponseMessage(new Autodesk.Social.Services.Files.ServiceContracts.Client.Internals.FileDownloadMessageStream(new Dictionary<string, object>(), "id", 0, null)).ModelDataResourceFileName);
             empty.ModelDataResourceFileName = "c.rvt";
             Assert.Equal("c.rvt", empty.Attributes["ResourceFileName"]);
         }

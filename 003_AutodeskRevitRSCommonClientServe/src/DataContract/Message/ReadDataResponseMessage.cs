@@ -31,7 +31,9 @@ namespace Autodesk.Revit.RS.Common.ClientServer.DataContract.Message
                 // empty string only when Attributes itself is null.
                 if (Attributes != null)
                 {
-                    return Attributes["ResourceFileName"] as string;
+                    object name;
+                    Attributes.TryGetValue("ResourceFileName", out name);
+                    return name as string;
                 }
                 return string.Empty;
             }
