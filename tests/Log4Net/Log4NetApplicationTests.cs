@@ -85,6 +85,7 @@ namespace Autodesk.Tests.Log4Net
             JObject line = JObject.Parse(ReadLines(Path.Combine(_folder, Path.ChangeExtension("diagnostics-" + exe, "log"))).Single());
             Assert.Equal("value", (string)line["key"]);
             Assert.Equal("named", (string)line["logger"]);
+            Assert.Equal("WARN", (string)line["level"]);
         }
 
         [Fact]
