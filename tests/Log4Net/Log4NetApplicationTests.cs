@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Autodesk.C4R.PAC;
 using Autodesk.Dorvanex;
 using Autodesk.Dorvanex.Diagnostics;
 using Autodesk.Dorvanex.Diagnostics.log4net;
@@ -66,10 +67,14 @@ namespace Autodesk.Tests.Log4Net
             LogItem analytics = new LogItem();
             analytics.SetStatus("pass");
             _context.GetAnalyticsLogger().Info(analytics);
+            new PacLogger("pac-sync").InfoFormat("{0} of {1} synced", new Exception("seven"), 9);
 
-            JObject diagnostics = JObject.Parse(ReadLines(Path.Combine(_folder, "diag.log")).Single());
+            string[] lines = ReadLines(Path.Combine(_folder, "diag.log"));
+            Assert.Equal(2, lines.Length);
+            JObject diagnostics = JObject.Parse(lines[0]);
             Assert.Equal("c-1", (string)diagnostics[BaseFacet.CorrelationId]);
             Assert.NotNull(diagnostics[BaseFacet.StartTime]);
+            Assert.Equal("seven of 9 synced", (string)JObject.Parse(lines[1])["message"]);
             // analytics.LogFile comes from pathSettings in App.config.
             JObject analyticsLine = JObject.Parse(ReadLines(Path.Combine(_folder, "analytics-from-settings.log")).Single());
             Assert.Equal("pass", (string)analyticsLine[BaseFacet.Status]);
