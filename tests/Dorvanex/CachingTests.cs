@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Threading.Tasks;
 using Autodesk.Dorvanex.Caching;
 using Microsoft.Extensions.Caching.Distributed;
 
@@ -96,6 +97,10 @@ namespace Autodesk.Tests.Dorvanex
                 Assert.Null(reader.Get("brief"));
                 Assert.True(reader.Add("brief", "again", TimeSpan.FromMinutes(1)));
                 Assert.Equal("again", writer.Get("brief"));
+
+                string[] keys = Enumerable.Range(0, 100).Select(i => new string('k', 20000) + i).ToArray();
+                Parallel.ForEach(keys, k => writer.Set(k, k, TimeSpan.FromMinutes(1)));
+                Assert.True(keys.All(k => k.Equals(reader.Get(k))));
 
                 Assert.Throws<ArgumentNullException>(() => GlobalTempFolderCache.Create(null));
             }
@@ -217,6 +222,16 @@ namespace Autodesk.Tests.Dorvanex
             var deepBack = Assert.IsType<DeepDistributedCacheEntryOptions>(serializer.Deserialize(serializer.Serialize(deep)).Options);
             Assert.Equal(shallow, deepBack.ShallowCacheOptions.AbsoluteExpiration);
             Assert.Equal(expiry, deepBack.AbsoluteExpiration);
+
+            DateTimeOffset local = new DateTimeOffset(2030, 1, 1, 12, 0, 0, TimeSpan.FromHours(2));
+            var offsetDeep = new LayeredCacheEntry
+            {
+                Value = new byte[1],
+                Options = new DeepDistributedCacheEntryOptions { AbsoluteExpiration = local, ShallowCacheOptions = new DistributedCacheEntryOptions { AbsoluteExpiration = local } },
+            };
+            var offsetBack = (DeepDistributedCacheEntryOptions)serializer.Deserialize(serializer.Serialize(offsetDeep)).Options;
+            Assert.Equal(local, offsetBack.AbsoluteExpiration);
+            Assert.Equal(local, offsetBack.ShallowCacheOptions.AbsoluteExpiration);
         }
 
         [Fact]

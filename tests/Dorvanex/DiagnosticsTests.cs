@@ -131,6 +131,12 @@ namespace Autodesk.Tests.Dorvanex
             Assert.Equal("key", item.Properties["caching_key"]);
             Assert.Equal(true, item.Properties["caching_hit"]);
             Assert.Equal(CachingFacet.CachingOperation.AddOrGetExisting, item.Properties["caching_operation"]);
+
+            var closed = new LogItem();
+            closed.DbConnection(new System.Data.SqlClient.SqlConnection("Data Source=mydb.abc.us-east-1.rds.amazonaws.com;Initial Catalog=orders"));
+            Assert.Equal("orders", closed.Properties[DbConnectionFacet.DatabaseName]);
+            Assert.Null(closed.Properties[DbConnectionFacet.DatabaseVersion]);
+            Assert.Equal(typeof(System.Data.SqlClient.SqlConnection).FullName, closed.Properties[DbConnectionFacet.DatabaseType]);
         }
 
         [Fact]

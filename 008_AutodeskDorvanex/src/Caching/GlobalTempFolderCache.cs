@@ -66,8 +66,13 @@ namespace Autodesk.Dorvanex.Caching
         FileInfo GetFileFor(string key)
         {
             var hashedKey = new StringBuilder();
+            byte[] hash;
+            lock (_hasher)
+            {
+                hash = _hasher.ComputeHash(Encoding.UTF8.GetBytes(key));
+            }
 
-            foreach (var b in _hasher.ComputeHash(Encoding.UTF8.GetBytes(key)))
+            foreach (var b in hash)
             {
                 hashedKey.Append(b.ToString("x2"));
             }
@@ -101,7 +106,7 @@ namespace Autodesk.Dorvanex.Caching
                 {
                 }
 
-                if (stopWatch.ElapsedTicks >= retryFor.Ticks)
+                if (stopWatch.Elapsed >= retryFor)
                 {
                     return null;
                 }
@@ -137,7 +142,7 @@ namespace Autodesk.Dorvanex.Caching
                 {
                 }
 
-                if (stopWatch.ElapsedTicks >= retryFor.Ticks)
+                if (stopWatch.Elapsed >= retryFor)
                 {
                     return;
                 }

@@ -125,7 +125,7 @@ namespace Autodesk.Dorvanex.Caching
                     var isAbsolute = entry.Options.AbsoluteExpiration.HasValue;
                     // Absolute takes precedence, so a sliding value set alongside it is dropped.
                     // With neither set, .Value throws InvalidOperationException.
-                    var rawExpirationOffset = isAbsolute ? entry.Options.AbsoluteExpiration.Value.Ticks : entry.Options.SlidingExpiration.Value.Ticks;
+                    var rawExpirationOffset = isAbsolute ? entry.Options.AbsoluteExpiration.Value.UtcTicks : entry.Options.SlidingExpiration.Value.Ticks;
 
                     // Only the derived options type marks an entry as deep.
                     var isDeep = entry.Options is DeepDistributedCacheEntryOptions;
@@ -134,7 +134,7 @@ namespace Autodesk.Dorvanex.Caching
                     {
                         var startupOptions = entry.Options as DeepDistributedCacheEntryOptions;
                         Guard.IsFalse(startupOptions.ShallowCacheOptions.AbsoluteExpiration.HasValue, "Shallow cache options must be absolute");
-                        deepOffset = startupOptions.ShallowCacheOptions.AbsoluteExpiration.Value.Ticks;
+                        deepOffset = startupOptions.ShallowCacheOptions.AbsoluteExpiration.Value.UtcTicks;
                     }
 
                     // Field order here must match the read order in Deserialize exactly.

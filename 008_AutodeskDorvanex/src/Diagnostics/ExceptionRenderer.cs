@@ -160,9 +160,17 @@ namespace Autodesk.Dorvanex.Diagnostics
                 }
                 else if (info.PropertyType.IsValueType)
                 {
-                    // Unlike the other branches, a throwing getter here is not caught.
-                    object propertyValue = info.GetValue(obj);
-                    
+                    object propertyValue;
+                    try
+                    {
+                        propertyValue = info.GetValue(obj);
+                    }
+                    catch (Exception)
+                    {
+                        builder.AppendFormat(CultureInfo.InvariantCulture, "{0}{1}: Skipped due to failure to get property data" + Environment.NewLine, levelBuilder, info.Name);
+                        continue;
+                    }
+
                     // Avoid truly useless noise.
                     if (info.Name == "HResult" && 
                         propertyValue is int && 
@@ -175,7 +183,17 @@ namespace Autodesk.Dorvanex.Diagnostics
                 }
                 else if (info.PropertyType == typeof(string))
                 {
-                    string propertyString = (string)info.GetValue(obj);
+                    string propertyString;
+                    try
+                    {
+                        propertyString = (string)info.GetValue(obj);
+                    }
+                    catch (Exception)
+                    {
+                        builder.AppendFormat(CultureInfo.InvariantCulture, "{0}{1}: Skipped due to failure to get property data" + Environment.NewLine, levelBuilder, info.Name);
+                        continue;
+                    }
+
                     // Null or empty strings produce no line at all.
                     if (!string.IsNullOrEmpty(propertyString))
                     {

@@ -1,5 +1,6 @@
 namespace Autodesk.Dorvanex.Diagnostics
 {
+    using System.Data;
     using System.Data.Common;
 
     /// <summary>
@@ -27,8 +28,8 @@ namespace Autodesk.Dorvanex.Diagnostics
             // stored.
             item.SetDbEndpoint(dbConnection.DataSource);
             item.SetDatabaseName(dbConnection.Database);
-            // Reading ServerVersion may throw if the connection state does not allow it.
-            SetDatabaseVersion(item, dbConnection.ServerVersion);
+            // ServerVersion is read only from an open connection; other states throw on reading it.
+            SetDatabaseVersion(item, dbConnection.State == ConnectionState.Open ? dbConnection.ServerVersion : null);
             SetDatabaseType(item, dbConnection);
         }
 
