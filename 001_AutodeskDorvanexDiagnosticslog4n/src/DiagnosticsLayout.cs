@@ -67,22 +67,25 @@ namespace Autodesk.Dorvanex.Diagnostics.log4net
 
             if (item != null)
             {
-                jsonLogEvent = JsonConvert.SerializeObject(item.CompleteProperties);
+                // A copy, so splitting below leaves the caller's LogItem as it was for other
+                // appenders and later calls.
+                IDictionary<string, object> properties = item.CompleteProperties;
+                jsonLogEvent = JsonConvert.SerializeObject(properties);
                 // If it's too big, we split the error event in 2
-                if (jsonLogEvent.Length > 3000 && item.CompleteProperties.TryGetValue("error_description", out object errorDescription))
+                if (jsonLogEvent.Length > 3000 && properties.TryGetValue("error_description", out object errorDescription))
                 {
                     // generate correlation for the 2 messages
                     Guid stackCorrelation = Guid.NewGuid();
-                    // These flags are set on Properties, not CompleteProperties, so they show up
-                    // in the second serialization of the base entry.
-                    item.Properties["truncated"] = "true";
-                    item.Properties["stack_correlation"] = stackCorrelation;
+                    // These flags are set on the copy, so they show up in the second
+                    // serialization of the base entry.
+                    properties["truncated"] = "true";
+                    properties["stack_correlation"] = stackCorrelation;
 
                     LogItem errorItem = new LogItem();
                     errorItem.Properties["stack_correlation"] = stackCorrelation;
 
                     // if recorded, propagate correlation from base error to stacktrace
-                    if (item.CompleteProperties.TryGetValue("correlation_id", out object correlation))
+                    if (properties.TryGetValue("correlation_id", out object correlation))
                     {
                         errorItem.Properties["correlation_id"] = correlation;
                     }
@@ -91,19 +94,16 @@ namespace Autodesk.Dorvanex.Diagnostics.log4net
                     // entry always has the key, null if it was absent.
                     errorItem.Properties["correlation_id"] = correlation;
                     errorItem.AddIncludedFacet("error");
-                    // The text is read from item.Properties, while the presence check used
-                    // CompleteProperties.
-                    errorItem.Properties["error_description"] = item.Properties["error_description"];
+                    errorItem.Properties["error_description"] = errorDescription;
                     
                     string jsonLogError = JsonConvert.SerializeObject(errorItem.CompleteProperties);
                     // The error entry is written before the base entry, so readers see the stack
                     // text first and join the two on stack_correlation.
                     writer.WriteLine(jsonLogError);
 
-                    // Removing the text before serializing again keeps the base entry small. It
-                    // also changes the caller's LogItem.
-                    item.Properties.Remove("error_description");
-                    jsonLogEvent = JsonConvert.SerializeObject(item.CompleteProperties);
+                    // Removing the text before serializing again keeps the base entry small.
+                    properties.Remove("error_description");
+                    jsonLogEvent = JsonConvert.SerializeObject(properties);
                 }
             }
             else
@@ -135,9 +135,9 @@ namespace Autodesk.Dorvanex.Diagnostics.log4net
         }
 
         /// <summary>
-        /// Properties with the "log4net:" prefix belong to log4net itself and are skipped. Add
-        /// throws if a key repeats, but the later message and exception steps overwrite keys by
-        /// index.
+        /// Properties with the "log4net:" prefix belong to log4net itself and are skipped. Keys are
+        /// set by index, as in the later message and exception steps, so a property named like
+        /// timestamp, level or logger replaces that field.
         /// </summary>
         private void AddLoggingEventProperties(global::log4net.Util.PropertiesDictionary propertiesDictionary, Dictionary<string, object> dict)
         {
@@ -148,7 +148,7 @@ namespace Autodesk.Dorvanex.Diagnostics.log4net
                     continue;
 
                 var value = kvp.Value;
-                dict.Add(key, value);
+                dict[key] = value;
             }
         }
 

@@ -49,6 +49,9 @@ namespace Autodesk.Tests.Log4Net
             Assert.Equal("true", (string)baseEntry["truncated"]);
             Assert.Null(baseEntry[ErrorFacet.Description]);
             Assert.Equal("c-2", (string)baseEntry[BaseFacet.CorrelationId]);
+
+            Assert.Equal(2, Format(item).Length);
+            Assert.False(item.Properties.ContainsKey("truncated"));
         }
 
         [Fact]
@@ -76,11 +79,15 @@ namespace Autodesk.Tests.Log4Net
                 Assert.Equal(5, (int)anonymous["message"]["id"]);
                 Assert.Equal("text", (string)JObject.Parse(Assert.Single(Format("text")))["message"]);
                 Assert.Equal(new Uri("http://a/b").ToString(), (string)JObject.Parse(Assert.Single(Format(new Uri("http://a/b"), null, "System.Uri, System.Text")))["message"]);
+
+                log4net.ThreadContext.Properties["logger"] = "context logger";
+                Assert.Equal("t1", (string)JObject.Parse(Assert.Single(Format("text")))["tenant"]);
             }
             finally
             {
                 log4net.GlobalContext.Properties.Remove("DiagnosticsLogName");
                 log4net.ThreadContext.Properties.Remove("tenant");
+                log4net.ThreadContext.Properties.Remove("logger");
             }
         }
     }
