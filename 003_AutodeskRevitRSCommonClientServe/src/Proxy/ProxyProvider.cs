@@ -303,6 +303,10 @@ namespace Autodesk.Revit.RS.Common.ClientServer.Proxy
                     proxyClient.FaultedClientProxy += HandleFaultedClientProxy;
                     channelCache.Add(channelKey, proxyClient);
                 }
+
+                // Read while the lock is still held, so a fault or ClearProxyCache on another
+                // thread cannot remove the entry first.
+                return (IClientProxy<T>)channelCache[channelKey];
             }
             finally
             {
@@ -317,8 +321,6 @@ namespace Autodesk.Revit.RS.Common.ClientServer.Proxy
                     rwl.ExitUpgradeableReadLock();
                 }
             }
-
-            return (IClientProxy<T>)channelCache[channelKey];
         }
 
         /// <summary>
@@ -333,11 +335,15 @@ namespace Autodesk.Revit.RS.Common.ClientServer.Proxy
             {
                 IClientProxy senderProxy = (IClientProxy)sender;
                 // Dispose runs outside the lock, and only the dictionary removal is guarded.
-                // Removing a key that is already gone, for example after ClearProxyCache, does
-                // nothing.
+                // Only this proxy's own entry is removed: a key that is already gone, for example
+                // after ClearProxyCache, or that now holds a replacement proxy, is left alone.
                 senderProxy.Dispose();
                 rwl.EnterWriteLock();
-                channelCache.Remove(senderProxy.ChannelKey);
+                IClientProxy cachedProxy;
+                if (channelCache.TryGetValue(senderProxy.ChannelKey, out cachedProxy) && cachedProxy == senderProxy)
+                {
+                    channelCache.Remove(senderProxy.ChannelKey);
+                }
             }
             finally
             {

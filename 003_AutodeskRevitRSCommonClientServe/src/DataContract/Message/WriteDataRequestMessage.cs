@@ -123,24 +123,29 @@ namespace Autodesk.Revit.RS.Common.ClientServer.DataContract.Message
                 Stream _Stream = this.Stream;
                 this.Stream = null;
 
-                using (MemoryStream memStream = new MemoryStream())
+                try
                 {
-                    // The JSON serializer leaves memStream positioned at the end, so the separator
-                    // is appended after the JSON.
-                    new DataContractJsonSerializer(this.GetType()).WriteObject(memStream, this);
+                    using (MemoryStream memStream = new MemoryStream())
+                    {
+                        // The JSON serializer leaves memStream positioned at the end, so the
+                        // separator is appended after the JSON.
+                        new DataContractJsonSerializer(this.GetType()).WriteObject(memStream, this);
 
-                    // Append a new line to the Json message
-                    StreamWriter jsonNewLine = new StreamWriter(memStream);
-                    jsonNewLine.Write(WriteDataRequestMessage.Separator);
-                    jsonNewLine.Flush();
+                        // Append a new line to the Json message
+                        StreamWriter jsonNewLine = new StreamWriter(memStream);
+                        jsonNewLine.Write(WriteDataRequestMessage.Separator);
+                        jsonNewLine.Flush();
 
-                    // Rewinds the stream so that CopyTo sends the whole header.
-                    memStream.Seek(0, SeekOrigin.Begin);
-                    memStream.CopyTo(writer.BaseStream);
+                        // Rewinds the stream so that CopyTo sends the whole header.
+                        memStream.Seek(0, SeekOrigin.Begin);
+                        memStream.CopyTo(writer.BaseStream);
+                    }
                 }
-
-                // Not reached if serialization throws, which would leave Stream null.
-                this.Stream = _Stream;
+                finally
+                {
+                    // Restored even when serialization or the copy throws.
+                    this.Stream = _Stream;
+                }
             }
         }
 
@@ -302,11 +307,11 @@ namespace Autodesk.Revit.RS.Common.ClientServer.DataContract.Message
 
                 return null;
             }
-            StreamReader reader = new StreamReader(stream, System.Text.Encoding.UTF8);
-
-            string jsonSchema = reader.ReadToEnd();
-
-            return jsonSchema;
+            // Disposing the reader also disposes the resource stream.
+            using (StreamReader reader = new StreamReader(stream, System.Text.Encoding.UTF8))
+            {
+                return reader.ReadToEnd();
+            }
         }
 
         /// <summary>
