@@ -35,9 +35,9 @@ namespace Autodesk.Dorvanex.Net.Http
         [Obsolete("This filter is obsolete, please use DiagnosticLogFilter and StatisticsFilter")]
         public Func<HttpRequestMessage, bool> DiagnosticsFilter
         {
-            get { return request => DiagnosticLogFilter(request, null); }
+            get { return request => DiagnosticLogFilter?.Invoke(request, null) == true; }
             // The old single-argument filter is wrapped so it ignores the response, and the getter
-            // always passes null for it.
+            // always passes null for it; with no filter set, the getter's delegate returns false.
             set { DiagnosticLogFilter = (request, response) => value(request); }
         }
 

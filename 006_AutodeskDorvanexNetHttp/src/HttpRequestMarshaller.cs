@@ -38,6 +38,9 @@ namespace Autodesk.Dorvanex.Net.Http
 
                 foreach (var kvp in input.ContentHeaders)
                 {
+                    // The content object is shared by every marshal of this input, so a header
+                    // set by an earlier marshal, or by the content itself, is replaced.
+                    request.Content.Headers.Remove(kvp.Key);
                     request.Content.Headers.Add(kvp.Key, kvp.Value);
                 }
             }
