@@ -14,10 +14,10 @@ namespace Autodesk.C4R.PAC
         /// </summary>
         private static readonly int DEFAULT_POLL_CONFIG_FREQUENCY_SECS = (int)TimeSpan.FromDays(3).TotalSeconds;
         /// <summary>
-        /// Static, so all instances share it: each constructor adds another Elapsed handler, and
-        /// disposing any instance disposes it for all.
+        /// Each instance has its own timer, so disposing one poller leaves the others polling and a
+        /// poller constructed later starts its own.
         /// </summary>
-        private static Timer pollerTimer = new Timer();
+        private Timer pollerTimer = new Timer();
         private bool disposedValue = false;
 
         public CloudConfigPoller()
