@@ -156,22 +156,25 @@ namespace Autodesk.RevitServer.Storage.S3
             Guard.InvalidRequest(request);
             Guard.IsNullOrWhiteSpace(filePath, nameof(filePath));
 
-            var s3Client = this.CreateS3Client(request);
-            var bucket = this.GetBucketName(request);
+            using (var s3Client = this.CreateS3Client(request))
+            {
+                var bucket = this.GetBucketName(request);
 
-            var transferUtility = new TransferUtility(s3Client, this._transferConfig);
+                using (var transferUtility = new TransferUtility(s3Client, this._transferConfig))
+                {
+                    var key = this.CreateKey(request.ProjectId, request.ModelId, request.Key);
 
-            var key = this.CreateKey(request.ProjectId, request.ModelId, request.Key);
-
-            Log.DebugFormat(
-                "GetFileAsync (AWSSDK): using AWS SDK.  File: {0}, Bucket: {1}, Key: {2}.",
-                filePath,
-                bucket,
-                key);
+                    Log.DebugFormat(
+                        "GetFileAsync (AWSSDK): using AWS SDK.  File: {0}, Bucket: {1}, Key: {2}.",
+                        filePath,
+                        bucket,
+                        key);
 
 
-            // The SDK writes to filePath directly. No MD5 check is done on this path.
-            await transferUtility.DownloadAsync(filePath, bucket, key, cancellationToken).ConfigureAwait(false);
+                    // The SDK writes to filePath directly. No MD5 check is done on this path.
+                    await transferUtility.DownloadAsync(filePath, bucket, key, cancellationToken).ConfigureAwait(false);
+                }
+            }
         }
 
         public async Task GetMultipleFilesAysnc(IGetMultipleModelDataToFilesRequest request, CancellationToken cancellationToken = default(CancellationToken))
@@ -303,7 +306,7 @@ namespace Autodesk.RevitServer.Storage.S3
                 {
                     // Handle rethrows the inner exceptions that are not WebException, which ends
                     // all retries. If every inner exception is a WebException, the loop tries
-                    // again.
+                    // again, and after the last attempt the exception is rethrown.
                     ae.Handle(x =>
                     {
                         bool handled = x is WebException;
@@ -311,9 +314,17 @@ namespace Autodesk.RevitServer.Storage.S3
 
                         return handled;
                     });
+                    if (retriedTimes == 0)
+                    {
+                        throw;
+                    }
                 }
                 catch (WebException)
                 {//retry 3 times
+                    if (retriedTimes == 0)
+                    {
+                        throw;
+                    }
                     continue;
                 }
             }
@@ -383,6 +394,8 @@ namespace Autodesk.RevitServer.Storage.S3
                                 // (as opposed to assuming its not there locally), if it is there (but we didnt retrieve it), force retries.
                                 if (await CheckIfMD5ExistsInS3(request.Uri).ConfigureAwait(false))
                                 {
+                                    // The unread response is released before the next attempt.
+                                    responseInternal.Dispose();
                                     throw new AmazonS3Exception("MD5 exists in S3 but wasn't sent to us, should trigger retry");
                                 }
 
@@ -436,8 +449,8 @@ namespace Autodesk.RevitServer.Storage.S3
                                 // NOTE: This content length check cannot be done in all cases, namely if the content is coming in chunked encoding is added to HttpWebWait,
                                 // which gzip compression does (so recheck if this is occurring).
                                 var fileInfo = new FileInfo(filePath);
-                                // Used only when there is no MD5. A Content-Length of 0 or 1, or a
-                                // missing one, always fails this check.
+                                // Used only when there is no MD5. A missing Content-Length always
+                                // fails this check.
                                 if (!ValidateContentLength(responseInternal, fileInfo.Length))
                                 {
                                     throw new AmazonS3Exception("Content length does not match file size");
@@ -497,18 +510,20 @@ namespace Autodesk.RevitServer.Storage.S3
         {
             // A HEAD request reads the object's headers, including the MD5 metadata, without
             // downloading the body.
-            var response = await (new HttpClient(new HttpDiagnosticHandler($"{nameof(S3DataStorage)}.CheckIfMD5ExistsInS3", Log))).SendWithRetryAsync
-                (() => { var request = new HttpRequestMessage { Method = HttpMethod.Head, RequestUri = uri }; return request; }, default(CancellationToken)).ConfigureAwait(false);
-
-            if (response.IsSuccessStatusCode)
+            using (var client = new HttpClient(new HttpDiagnosticHandler($"{nameof(S3DataStorage)}.CheckIfMD5ExistsInS3", Log)))
+            using (var response = await client.SendWithRetryAsync
+                (() => { var request = new HttpRequestMessage { Method = HttpMethod.Head, RequestUri = uri }; return request; }, default(CancellationToken)).ConfigureAwait(false))
             {
-                return ExtractMD5(response) != null;
-            }
-            else
-            {
-                // A failed HEAD throws instead of returning false, so the caller never falls back
-                // to the length check when the object cannot be reached.
-                throw Exceptions.HttpRequestStatus(response.StatusCode);
+                if (response.IsSuccessStatusCode)
+                {
+                    return ExtractMD5(response) != null;
+                }
+                else
+                {
+                    // A failed HEAD throws instead of returning false, so the caller never falls
+                    // back to the length check when the object cannot be reached.
+                    throw Exceptions.HttpRequestStatus(response.StatusCode);
+                }
             }
         }
 
@@ -732,14 +747,16 @@ namespace Autodesk.RevitServer.Storage.S3
             // already cancelled, the task does not start.
             await Task.Factory.StartNew(() =>
             {
-                var s3Client = this.CreateS3Client(request);
-                var bucket = this.GetBucketName(request);
-                var key = this.CreateKey(request.ProjectId, request.ModelId, request.Key);
+                using (var s3Client = this.CreateS3Client(request))
+                {
+                    var bucket = this.GetBucketName(request);
+                    var key = this.CreateKey(request.ProjectId, request.ModelId, request.Key);
 
-                var fileInfo = new S3FileInfo(s3Client, bucket, key);
-                cancellationToken.ThrowIfCancellationRequested();
+                    var fileInfo = new S3FileInfo(s3Client, bucket, key);
+                    cancellationToken.ThrowIfCancellationRequested();
 
-                fileInfo.Delete();
+                    fileInfo.Delete();
+                }
             }, cancellationToken).ConfigureAwait(false);
         }
 
@@ -820,6 +837,12 @@ namespace Autodesk.RevitServer.Storage.S3
                 // Only AmazonS3Exception is mapped to 502. Other exceptions reach the caller
                 // unchanged.
                 throw new HttpRequestStatusException(HttpStatusCode.BadGateway, "MD5 digest does not agree on upload after many retries.  Please investigate possible network error");
+            }
+            finally
+            {
+                // The transfer utility does not own the client, so both are released here.
+                transfer.Dispose();
+                client.Dispose();
             }
         }
 
@@ -1045,9 +1068,9 @@ namespace Autodesk.RevitServer.Storage.S3
 
         private bool ValidateContentLength(HttpResponseMessage response, Int64 length)
         {
-            // Content-Length is a nullable long. When the header is missing, both comparisons are
-            // false, so the method returns false.
-            return  (response.Content.Headers.ContentLength > 1) && (response.Content.Headers.ContentLength == length);
+            // Content-Length is a nullable long. When the header is missing, the method returns
+            // false.
+            return  (response.Content.Headers.ContentLength.HasValue) && (response.Content.Headers.ContentLength == length);
         }
         
         /// <summary>
