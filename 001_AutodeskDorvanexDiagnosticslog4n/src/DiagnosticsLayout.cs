@@ -90,9 +90,6 @@ namespace Autodesk.Dorvanex.Diagnostics.log4net
                         errorItem.Properties["correlation_id"] = correlation;
                     }
 
-                    // This assignment runs even when no correlation_id was found, so the error
-                    // entry always has the key, null if it was absent.
-                    errorItem.Properties["correlation_id"] = correlation;
                     errorItem.AddIncludedFacet("error");
                     errorItem.Properties["error_description"] = errorDescription;
                     
