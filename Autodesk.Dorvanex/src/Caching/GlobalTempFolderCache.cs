@@ -200,8 +200,7 @@ namespace Autodesk.Dorvanex.Caching
             {
                 if (DateTime.TryParseExact(raw, "O", CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out DateTime result))
                 {
-                    result = result.ToUniversalTime();
-                    return result;
+                    return result.ToUniversalTime();
                 }
             }
 
@@ -334,8 +333,7 @@ namespace Autodesk.Dorvanex.Caching
 
         public T Get<T>(string key) where T : class
         {
-            var value = Get(key);
-            return value as T;
+            return Get(key) as T;
         }
 
         public object Remove(string key)

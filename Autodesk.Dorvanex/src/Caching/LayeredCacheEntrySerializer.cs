@@ -132,9 +132,9 @@ namespace Autodesk.Dorvanex.Caching
                     long deepOffset = 0;
                     if (isDeep)
                     {
-                        var startupOptions = entry.Options as DeepDistributedCacheEntryOptions;
-                        Guard.IsFalse(startupOptions.ShallowCacheOptions.AbsoluteExpiration.HasValue, "Shallow cache options must be absolute");
-                        deepOffset = startupOptions.ShallowCacheOptions.AbsoluteExpiration.Value.UtcTicks;
+                        var deepOptions = entry.Options as DeepDistributedCacheEntryOptions;
+                        Guard.IsFalse(deepOptions.ShallowCacheOptions.AbsoluteExpiration.HasValue, "Shallow cache options must be absolute");
+                        deepOffset = deepOptions.ShallowCacheOptions.AbsoluteExpiration.Value.UtcTicks;
                     }
 
                     // Field order here must match the read order in Deserialize exactly.
@@ -221,8 +221,7 @@ namespace Autodesk.Dorvanex.Caching
                     var length = reader.ReadInt32();
                     // If the data is shorter than length, ReadBytes returns the shorter array
                     // without throwing.
-                    var value = reader.ReadBytes(length);
-                    entry.Value = value;
+                    entry.Value = reader.ReadBytes(length);
                 }
             }
 

@@ -18,7 +18,7 @@ namespace Autodesk.Dorvanex.Caching
 
         string GetVersionedKey(string key)
         {
-            return $"3.{key}";
+            return $"{LayeredCacheEntrySerializer.Version}.{key}";
         }
 
         public LayeredDistributedObjectCache(IReadOnlyList<IDistributedCache> caches, IMetricsLog metricsLog)
@@ -189,28 +189,28 @@ namespace Autodesk.Dorvanex.Caching
                 options.AbsoluteExpiration = DateTimeOffset.UtcNow + absolute;
             }
 
-            var serializeOptions = options as DeepDistributedCacheEntryOptions;
+            var deepOptions = options as DeepDistributedCacheEntryOptions;
 
-            if (serializeOptions != null)
+            if (deepOptions != null)
             {
-                if (serializeOptions.ShallowCacheOptions.SlidingExpiration != null)
+                if (deepOptions.ShallowCacheOptions.SlidingExpiration != null)
                 {
-                    var slidingExpiration = serializeOptions.ShallowCacheOptions.SlidingExpiration.Value;
-                    serializeOptions.ShallowCacheOptions.SlidingExpiration = null;
-                    serializeOptions.ShallowCacheOptions.AbsoluteExpiration = DateTimeOffset.UtcNow + slidingExpiration;
+                    var slidingExpiration = deepOptions.ShallowCacheOptions.SlidingExpiration.Value;
+                    deepOptions.ShallowCacheOptions.SlidingExpiration = null;
+                    deepOptions.ShallowCacheOptions.AbsoluteExpiration = DateTimeOffset.UtcNow + slidingExpiration;
                 }
-                else if (serializeOptions.ShallowCacheOptions.AbsoluteExpirationRelativeToNow != null)
+                else if (deepOptions.ShallowCacheOptions.AbsoluteExpirationRelativeToNow != null)
                 {
-                    var absolute = serializeOptions.ShallowCacheOptions.AbsoluteExpirationRelativeToNow.Value;
-                    serializeOptions.ShallowCacheOptions.AbsoluteExpirationRelativeToNow = null;
-                    serializeOptions.ShallowCacheOptions.AbsoluteExpiration = DateTimeOffset.UtcNow + absolute;
+                    var absolute = deepOptions.ShallowCacheOptions.AbsoluteExpirationRelativeToNow.Value;
+                    deepOptions.ShallowCacheOptions.AbsoluteExpirationRelativeToNow = null;
+                    deepOptions.ShallowCacheOptions.AbsoluteExpiration = DateTimeOffset.UtcNow + absolute;
                 }
             }
 
             var entry = new LayeredCacheEntry
             {
                 Value = value,
-                Options = serializeOptions ?? options
+                Options = deepOptions ?? options
             };
 
             return SetEntryAsync(key, entry, token);
