@@ -110,10 +110,10 @@ namespace Autodesk.Dorvanex.Diagnostics.log4net
 
                 // The global context carries the log file names and folders for the appenders.
                 // They are stripped so they do not repeat in every entry.
-                dict.Remove("AnalyticsLogName");
-                dict.Remove("AnalyticsLogPath");
-                dict.Remove("DiagnosticsLogName");
-                dict.Remove("DiagnosticsLogPath");
+                dict.Remove(Keys.AnalyticsLogName);
+                dict.Remove(Keys.AnalyticsLogPath);
+                dict.Remove(Keys.DiagnosticsLogName);
+                dict.Remove(Keys.DiagnosticsLogPath);
                 jsonLogEvent = JsonConvert.SerializeObject(dict);
             }
 
@@ -144,8 +144,7 @@ namespace Autodesk.Dorvanex.Diagnostics.log4net
                 if (key.StartsWith("log4net:"))
                     continue;
 
-                var value = kvp.Value;
-                dict[key] = value;
+                dict[key] = kvp.Value;
             }
         }
 
