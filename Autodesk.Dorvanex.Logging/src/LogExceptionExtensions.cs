@@ -81,10 +81,10 @@ namespace Autodesk.Dorvanex.Logging
             // exceptions is still kept under the InnerExceptions property.
             if (ex is AggregateException)
             {
-                var dict2 = exData as IDictionary;
-                if (dict2 != null)
+                var exDataDictionary = exData as IDictionary;
+                if (exDataDictionary != null)
                 {
-                    dict2.Remove("InnerException");
+                    exDataDictionary.Remove("InnerException");
                 }
             }
 

@@ -14,8 +14,7 @@ namespace Autodesk.Dorvanex.Logging
     {
         public static void Http(this ILog log, HttpContext context)
         {
-            var data = GetProperties(context);
-            log.Info(data);
+            log.Info(GetProperties(context));
         }
         public static void Http(this ILog log, HttpContext context, Guid timerId)
         {
@@ -31,18 +30,15 @@ namespace Autodesk.Dorvanex.Logging
         {
             // RequestMessage may be null when the response was not produced by an HttpClient send;
             // GetProperties then logs only the response fields.
-            var request = response.RequestMessage;
-            Http(log, request, response);
+            Http(log, response.RequestMessage, response);
         }
         public static void Http(this ILog log, HttpResponseMessage response, Guid timerId)
         {
-            var request = response.RequestMessage;
-            Http(log, request, response, timerId);
+            Http(log, response.RequestMessage, response, timerId);
         }
         public static void Http(this ILog log, HttpRequestMessage request, HttpResponseMessage response)
         {
-            var data = GetProperties(request, response);
-            log.Info(data);
+            log.Info(GetProperties(request, response));
         }
         public static void Http(this ILog log, HttpRequestMessage request, HttpResponseMessage response, Guid timerId)
         {

@@ -85,8 +85,7 @@ namespace Autodesk.Dorvanex.Logging
         {
             // Unlike GetLogger this has no fallback: if nothing is registered and configuration
             // has not been loaded, Unity's resolve behaviour applies.
-            var loggerConfigurator = _container.Resolve<ILogConfigurator>();
-            return loggerConfigurator;
+            return _container.Resolve<ILogConfigurator>();
         }
 
         public static object GetLogData(object value)
@@ -120,11 +119,9 @@ namespace Autodesk.Dorvanex.Logging
 
             // Only the top level is flattened; property values are stored as they are, without
             // recursion, and a getter that throws will surface here.
-            var props = TypeDescriptor.GetProperties(value);
-            foreach (PropertyDescriptor prop in props)
+            foreach (PropertyDescriptor prop in TypeDescriptor.GetProperties(value))
             {
-                var v = prop.GetValue(value);
-                dict[prop.Name] = v;
+                dict[prop.Name] = prop.GetValue(value);
             }
             return dict;
         }
