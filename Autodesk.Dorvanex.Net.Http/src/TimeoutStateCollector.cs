@@ -22,15 +22,15 @@ namespace Autodesk.Dorvanex.Net.Http
         {
             // Keys is a snapshot, so a handler added during a tick is counted from the next tick
             // on. Each handler gives exactly one hook call per tick.
-            foreach (var h in _handlers.Keys)
+            foreach (var handler in _handlers.Keys)
             {
-                if (h.Sampling)
+                if (handler.Sampling)
                 {
-                    _hook.CountSamplingHandlers(h.MetricsName);
+                    _hook.CountSamplingHandlers(handler.MetricsName);
                 }
                 else
                 {
-                    _hook.CountRunningHandlers(h.MetricsName);
+                    _hook.CountRunningHandlers(handler.MetricsName);
                 }
             }
         }

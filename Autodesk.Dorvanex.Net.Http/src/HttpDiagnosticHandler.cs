@@ -78,7 +78,7 @@ namespace Autodesk.Dorvanex.Net.Http
                 // Per-request services come from the execution context when one was set on the
                 // request, otherwise from the application-wide context.
                 var context = request.GetExecutionContext();
-                var log = context != null
+                var logItem = context != null
                     ? context.GetLogItem()
                     : ApplicationServices.Context.GetNewLogItem();
                 var metricsLogger = context != null
@@ -89,19 +89,19 @@ namespace Autodesk.Dorvanex.Net.Http
                     (context != null ? context.GetLogger() : ApplicationServices.Context.GetLogger());
                 if (recordDiagnostics)
                 {
-                    log.SetDuration(duration, true);
-                    log.SetSourceService(_name, false);
-                    log.Http(request);
+                    logItem.SetDuration(duration, true);
+                    logItem.SetSourceService(_name, false);
+                    logItem.Http(request);
                     if (response != null)
                     {
-                        log.Http(response);
+                        logItem.Http(response);
                     }
                     if (exception != null)
                     {
-                        log.Error(exception);
+                        logItem.Error(exception);
                     }
 
-                    logger.Debug(log);
+                    logger.Debug(logItem);
                 }
                 // Metrics need a status code, so a call that threw records none.
                 if (response != null)
