@@ -13,7 +13,7 @@ namespace Autodesk.Social.Services.Files.ServiceContracts.Client {
         /// throws again and would hide the original exception.
         /// </summary>
         public void AbortUpload(string uploadId) {
-            Autodesk.Social.Services.Files.ServiceContracts.Client.Internals.FileUploadServiceClient client = new Internals.FileUploadServiceClient("upload");
+            Internals.FileUploadServiceClient client = new Internals.FileUploadServiceClient("upload");
             try {
                 client.AbortUpload(uploadId);
                 client.Close();
@@ -53,7 +53,7 @@ namespace Autodesk.Social.Services.Files.ServiceContracts.Client {
         }
         
         public string UploadStart(string applicationId, string scopingId, long contentLength, System.Collections.Generic.Dictionary<string, object> attributes, string finishedCallbackUrl) {
-            Autodesk.Social.Services.Files.ServiceContracts.Client.Internals.FileUploadServiceClient client = new Internals.FileUploadServiceClient("upload");
+            Internals.FileUploadServiceClient client = new Internals.FileUploadServiceClient("upload");
             try {
 				string fileId = client.UploadStart(applicationId, scopingId, contentLength, attributes, finishedCallbackUrl);
                 client.Close();
@@ -83,7 +83,7 @@ namespace Autodesk.Social.Services.Files.ServiceContracts.Client {
         }
 
 		public void UploadFinish(string uploadId) {
-            Autodesk.Social.Services.Files.ServiceContracts.Client.Internals.FileUploadServiceClient client = new Internals.FileUploadServiceClient("upload");
+            Internals.FileUploadServiceClient client = new Internals.FileUploadServiceClient("upload");
             try {
                 client.UploadFinish(uploadId);
                 client.Close();
