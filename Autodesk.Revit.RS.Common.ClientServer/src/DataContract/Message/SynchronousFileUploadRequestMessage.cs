@@ -37,8 +37,7 @@ namespace Autodesk.Revit.RS.Common.ClientServer.DataContract.Message
             try
             {
                 var identityUUID = new Guid(ScopingId);
-                var modelIdentity = new ModelIdentity(new GUIDValue(identityUUID));
-                return modelIdentity;
+                return new ModelIdentity(new GUIDValue(identityUUID));
             }
             catch (Exception)
             {

@@ -325,8 +325,7 @@ namespace Autodesk.Revit.RS.Common.ClientServer.DataContract.Message
             {
                 stream.Seek(0, SeekOrigin.Begin);
                 var srText = new StreamReader(stream).ReadToEnd();
-                JObject jsonObj = JObject.Parse(srText);
-                return jsonObj;
+                return JObject.Parse(srText);
             }
             catch (Exception ex)
             {
