@@ -554,8 +554,7 @@ namespace Autodesk.RevitServer.Storage.S3
 
             Log.DebugFormat("GetStreamAsync (AWSSDK): ProjectId = {0}, ModelId = {1}, Key = {2}, Bucket = {3}", request.ProjectId, request.ModelId, request.Key, bucket);
             // The stream is returned to the caller, who must dispose it.
-            var stream = await transferUtility.OpenStreamAsync(bucket, key, cancellationToken).ConfigureAwait(false);
-            return stream;
+            return await transferUtility.OpenStreamAsync(bucket, key, cancellationToken).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -586,8 +585,7 @@ namespace Autodesk.RevitServer.Storage.S3
                 Log.DebugFormat("GetStreamAsync (AWSSDK) CorrelationId = {0}: Downloading content", correlationId);
                 // Only the headers have been read at this point. The returned stream reads the
                 // body as the caller consumes it.
-                var stream = await response.Content.ReadAsStreamAsync().ConfigureAwait(false);
-                return stream;
+                return await response.Content.ReadAsStreamAsync().ConfigureAwait(false);
             }
             catch (HttpRequestException ex)
             {
@@ -1038,8 +1036,7 @@ namespace Autodesk.RevitServer.Storage.S3
                 {
                     // The header holds the Base64 form written by ApplyMD5Hash. Invalid Base64
                     // throws FormatException.
-                    var bytes = Convert.FromBase64String(base64string);
-                    return bytes;
+                    return Convert.FromBase64String(base64string);
                 }
             }
 
