@@ -48,7 +48,7 @@ namespace Autodesk.Dorvanex.Caching
         /// other prefix is treated as uncompressed. The table stops before the extra-flags and OS
         /// bytes, which differ between gzip implementations.
         /// </summary>
-        static byte[] GZipHeaderBytes = new[] { (byte)0x1F, (byte)0x8B, (byte)0x08, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x00 };
+        static byte[] GZipHeaderBytes = new byte[] { 0x1F, 0x8B, 0x08, 0x00, 0x00, 0x00, 0x00, 0x00 };
 
         bool IsCompressed(byte[] bytes)
         {
